@@ -1,0 +1,48 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+using System.Windows.Interop;
+using PDSA.Common; // PDSA
+
+namespace KidsSong
+{
+    /// <summary>
+    /// wndFullScreenADV.xaml 的交互逻辑
+    /// </summary>
+    public partial class wndFullScreenADV : Window
+    {
+        string _strFullScreenAdvURL = "http://www.kidssong.example/KidsSong/fulladv.htm";
+        DispatcherTimer _Timer1 = new DispatcherTimer();
+        int _nCountDown = 10;
+
+        public wndFullScreenADV()
+        {
+            InitializeComponent();  
+        }
+
+        private void _Timer1_Tick(object sender, EventArgs e)
+        {
+            _nCountDown--;
+            txtCountDown.Text = _nCountDown.ToString();
+            if (_nCountDown == 0)
+            {
+                _Timer1.Stop();
+                this.Close();
+            }
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            myBrowserADV.Navigate(new Uri(_strFullScreenAdvURL));
+
+            _Timer1.Tick += new EventHandler(_Timer1_Tick);
+            _Timer1.Interval = TimeSpan.FromSeconds(1);
+            _Timer1.Start();
+
+            txtCountDown.Text = _nCountDown.ToString();
+        }
+
+        
+    }
+}
