@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using PDSA.WPF.Common;
 using PDSA.Common;
 
 namespace KidsSong

@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using KidsSong;
+using Xunit;
+
+namespace Tests
+{
+    public class KidsSongTests
+    {
+        static string TempFile()
+        {
+            return Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+        }
+
+        [Fact]
+        public void PasswordSavedAtCloseIsReadBackAtStart()
+        {
+            string strXML = TempFile();
+            MyItemManagerSettings settings = new MyItemManagerSettings(strXML);
+            Assert.True(settings.LoadAll());
+            Assert.True(settings.InsertOrUpdate(new MyItemSettings { ItemName = "Password", ItemInfo = "1234" }));
+            Assert.True(settings.InsertOrUpdate(new MyItemSettings { ItemName = "Password", ItemInfo = "5678" }));
+
+            MyItemManagerSettings atStart = new MyItemManagerSettings(strXML);
+            Assert.True(atStart.LoadAll());
+            MyItemSettings password = atStart.DataCollection.Single();
+            Assert.Equal("Password", password.ItemName);
+            Assert.Equal("5678", password.ItemInfo);
+        }
+
+        [Fact]
+        public void SettingsAreNotWrittenBeforeLoadAll()
+        {
+            string strXML = TempFile();
+            MyItemManagerSettings settings = new MyItemManagerSettings(strXML);
+
+            Assert.False(settings.InsertOrUpdate(new MyItemSettings { ItemName = "Password", ItemInfo = "1234" }));
+            Assert.True(settings.LoadAll());
+            Assert.Empty(settings.DataCollection);
+        }
+
+        [Theory]
+        [InlineData("ChineseSong.xml", "chinese")]
+        [InlineData("EnglishSong.xml", "english")]
+        public void ShippedCatalogsListPlayableSongs(string strCatalog, string strFolder)
+        {
+            string strExe = AppDomain.CurrentDomain.BaseDirectory;
+            MyItemManagerFlash manager = new MyItemManagerFlash(Path.Combine(strExe, "xml", strCatalog));
+
+            Assert.True(manager.LoadAll());
+            Assert.NotEmpty(manager.DataCollection);
+            foreach (MyItemFlash song in manager.DataCollection)
+            {
+                Assert.True(File.Exists(Path.Combine(strExe, "data", "Song", strFolder, song.ItemName + ".swf")));
+                Assert.True(File.Exists(Path.Combine(strExe, "data", "Song", strFolder, song.ItemName + ".jpg")));
+            }
+        }
+
+        [Fact]
+        public void CatalogReadsEverySongAttribute()
+        {
+            string strXML = TempFile();
+            File.WriteAllText(strXML, "<MyItems><MyItem ItemName=\"a\" Width=\"800\" Height=\"600\" JumpFrame=\"3\" JumpLast=\"90\" /></MyItems>");
+            MyItemManagerFlash manager = new MyItemManagerFlash(strXML);
+
+            Assert.True(manager.LoadAll());
+            MyItemFlash song = manager.DataCollection.Single();
+            Assert.Equal("a", song.ItemName);
+            Assert.Equal(800u, song.ItemWidth);
+            Assert.Equal(600u, song.ItemHeight);
+            Assert.Equal(3, song.JumpFrame);
+            Assert.Equal(90, song.JumpLast);
+        }
+
+        [Theory]
+        [InlineData("<MyItems><MyItem ItemName=\"a\" Width=\"wide\" Height=\"600\" JumpFrame=\"0\" JumpLast=\"0\" /></MyItems>")]
+        [InlineData("<MyItems><MyItem ItemName=\"a\" Width=\"800\" Height=\"600\" JumpFrame=\"0\" /></MyItems>")]
+        public void CatalogWithABadSongListsNothing(string strContent)
+        {
+            string strXML = TempFile();
+            File.WriteAllText(strXML, strContent);
+            MyItemManagerFlash manager = new MyItemManagerFlash(strXML);
+
+            Assert.False(manager.LoadAll());
+            Assert.Empty(manager.DataCollection);
+        }
+    }
+}

@@ -1,0 +1,112 @@
+using System.IO;
+using System.Linq;
+using OnlineVideo;
+using Xunit;
+
+namespace Tests
+{
+    public class OnlineVideoTests
+    {
+        static string TempFile(string strContent)
+        {
+            string strXML = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
+            if (strContent != null) File.WriteAllText(strXML, strContent);
+            return strXML;
+        }
+
+        const string Series = "<MyItems><MyItem Name=\"s\" Image=\"http://h/data/images/s.jpg\" URL=\"http://h/play/s/1.htm\" OpRect=\"0,100,800,600\" PT=\"400,350\" BaseWH=\"800,600\" PartsAdd=\"-1\" PartKey=\"/play/\" ADVTime=\"10\" TitleKey=\"S \" /></MyItems>";
+
+        [Fact]
+        public void OnlineCatalogReadsEverySeriesAttribute()
+        {
+            MyItemManager manager = new MyItemManager(TempFile(Series));
+
+            Assert.True(manager.LoadAll());
+            MyItem item = manager.DataCollection.Single();
+            Assert.Equal("s", item.ItemName);
+            Assert.Equal("http://h/data/images/s.jpg", item.ItemImage);
+            Assert.Equal("http://h/play/s/1.htm", item.ItemURL);
+            Assert.Equal("0,100,800,600", item.ItemOpRect);
+            Assert.Equal("400,350", item.ItemPT);
+            Assert.Equal("800,600", item.ItemBaseWH);
+            Assert.Equal("-1", item.ItemPartsAdd);
+            Assert.Equal("/play/", item.ItemPartKey);
+            Assert.Equal("10", item.ItemADVTime);
+            Assert.Equal("S ", item.ItemTitleKey);
+        }
+
+        [Fact]
+        public void OnlineCatalogWithASeriesMissingAnAttributeListsNothing()
+        {
+            MyItemManager manager = new MyItemManager(TempFile(Series.Replace(" TitleKey=\"S \"", "")));
+
+            Assert.False(manager.LoadAll());
+            Assert.Empty(manager.DataCollection);
+        }
+
+        [Fact]
+        public void EpisodesFromThePartList()
+        {
+            MyItemManagerPart parts = new MyItemManagerPart(TempFile(
+                "<MyItems><MyItem Name=\"1\" URL=\"http://h/play/s/1.htm\" DisplayName=\"One\" ADVSeconds=\"5\" />" +
+                "<MyItem Name=\"2\" URL=\"http://h/play/s/2.htm\" DisplayName=\"Two\" ADVSeconds=\"\" /></MyItems>"));
+
+            Assert.True(parts.LoadAll());
+            Assert.Equal(new[] { "1", "2" }, parts.DataCollection.Select(p => p.ItemName));
+            Assert.Equal("http://h/play/s/2.htm", parts.DataCollection[1].ItemURL);
+            Assert.Equal("One", parts.DataCollection[0].ItemDispName);
+            Assert.Equal("5", parts.DataCollection[0].ItemADVSeconds);
+            Assert.False(parts._bNoPartXml);
+        }
+
+        [Fact]
+        public void PartListMissingAnAttributeListsNoEpisode()
+        {
+            MyItemManagerPart parts = new MyItemManagerPart(TempFile("<MyItems><MyItem Name=\"1\" URL=\"http://h/play/s/1.htm\" ADVSeconds=\"\" /></MyItems>"));
+
+            Assert.False(parts.LoadAll());
+            Assert.Empty(parts.DataCollection);
+        }
+
+        [Fact]
+        public void EpisodesNumberedFromTheSeriesUrl()
+        {
+            MyItemManagerPart parts = new MyItemManagerPart(string.Empty);
+
+            parts.LoadNoXML(7, 2, "http://h/play/s/7.htm");
+
+            Assert.Equal(new[] { "7", "8" }, parts.DataCollection.Select(p => p.ItemName));
+            Assert.Equal(new[] { "http://h/play/s/7.htm", "http://h/play/s/8.htm" }, parts.DataCollection.Select(p => p.ItemURL));
+            Assert.True(parts._bNoPartXml);
+        }
+
+        [Fact]
+        public void LastSeriesAndEpisodeAreKeptAcrossRuns()
+        {
+            string strXML = TempFile(null);
+            foreach (string strEpisode in new[] { "http://h/play/s/1.htm", "http://h/play/s/2.htm" })
+            {
+                MyItemManagerSettings settings = new MyItemManagerSettings(strXML);
+                Assert.True(settings.LoadAll());
+                MyItemSettings it = new MyItemSettings { ItemName = "LastCartoonTVName", ItemInfo = "s" };
+                Assert.True(settings.InsertOrUpdate(it));
+                it.ItemName = "LastCartoonTVURL";
+                it.ItemInfo = strEpisode;
+                Assert.True(settings.InsertOrUpdate(it));
+            }
+
+            MyItemManagerSettings atStart = new MyItemManagerSettings(strXML);
+            Assert.True(atStart.LoadAll());
+            Assert.Equal(new[] { "LastCartoonTVName=s", "LastCartoonTVURL=http://h/play/s/2.htm" },
+                atStart.DataCollection.Select(s => s.ItemName + "=" + s.ItemInfo));
+        }
+
+        [Fact]
+        public void SettingsAreNotWrittenBeforeLoadAll()
+        {
+            MyItemManagerSettings settings = new MyItemManagerSettings(TempFile(null));
+
+            Assert.False(settings.InsertOrUpdate(new MyItemSettings { ItemName = "LastCartoonTVName", ItemInfo = "s" }));
+        }
+    }
+}
