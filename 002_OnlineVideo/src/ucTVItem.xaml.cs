@@ -115,7 +115,7 @@ namespace OnlineVideo
 
             // Both sides are lowercase; a match restores the last-watched series and requests its
             // episode list.
-            if ((Application.Current as App)._strLastCartoonTVName == _Item.ItemName.ToLower())
+            if ((Application.Current as App)._strLastCartoonTVName.ToLower() == _Item.ItemName.ToLower())
             {
                 Background = Brushes.OrangeRed;
                 (Application.Current as App)._CurrentTVItem = this;

@@ -75,9 +75,9 @@ namespace OnlineVideo
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // Re-marks this part as current when it loads with the URL last stored. Only _strURL
-            // is lowercased before comparing.
-            if (_strURL.ToLower() == (System.Windows.Application.Current as App)._strLastCartoonTVURL)
+            // Re-marks this part as current when it loads with the URL last stored. Both URLs
+            // are lowercased before comparing.
+            if (_strURL.ToLower() == (System.Windows.Application.Current as App)._strLastCartoonTVURL.ToLower())
             {
                 if ((System.Windows.Application.Current as App)._CurrentTVPart != null)
                     (System.Windows.Application.Current as App)._CurrentTVPart.Background = System.Windows.Media.Brushes.Gray;

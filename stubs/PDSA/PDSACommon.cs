@@ -49,7 +49,7 @@ namespace PDSA.Common
                 File.AppendAllText(PDSAFileCommon.GetExeDirectory() + "\\gpkidslog.txt",
                     DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss ") + text + Environment.NewLine);
             }
-            catch (IOException ex)
+            catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
             }
