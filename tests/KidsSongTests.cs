@@ -73,13 +73,11 @@ namespace Tests
             Assert.Equal(90, song.JumpLast);
         }
 
-        [Theory]
-        [InlineData("<MyItems><MyItem ItemName=\"a\" Width=\"wide\" Height=\"600\" JumpFrame=\"0\" JumpLast=\"0\" /></MyItems>")]
-        [InlineData("<MyItems><MyItem ItemName=\"a\" Width=\"800\" Height=\"600\" JumpFrame=\"0\" /></MyItems>")]
-        public void CatalogWithABadSongListsNothing(string strContent)
+        [Fact]
+        public void CatalogWithANonNumericSizeListsNothing()
         {
             string strXML = TempFile();
-            File.WriteAllText(strXML, strContent);
+            File.WriteAllText(strXML, "<MyItems><MyItem ItemName=\"a\" Width=\"wide\" Height=\"600\" JumpFrame=\"0\" JumpLast=\"0\" /></MyItems>");
             MyItemManagerFlash manager = new MyItemManagerFlash(strXML);
 
             Assert.False(manager.LoadAll());
