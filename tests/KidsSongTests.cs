@@ -8,15 +8,10 @@ namespace Tests
 {
     public class KidsSongTests
     {
-        static string TempFile()
-        {
-            return Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
-        }
-
         [Fact]
         public void PasswordSavedAtCloseIsReadBackAtStart()
         {
-            string strXML = TempFile();
+            string strXML = TempXml.Create(null);
             MyItemManagerSettings settings = new MyItemManagerSettings(strXML);
             Assert.True(settings.LoadAll());
             Assert.True(settings.InsertOrUpdate(new MyItemSettings { ItemName = "Password", ItemInfo = "1234" }));
@@ -32,7 +27,7 @@ namespace Tests
         [Fact]
         public void SettingsAreNotWrittenBeforeLoadAll()
         {
-            string strXML = TempFile();
+            string strXML = TempXml.Create(null);
             MyItemManagerSettings settings = new MyItemManagerSettings(strXML);
 
             Assert.False(settings.InsertOrUpdate(new MyItemSettings { ItemName = "Password", ItemInfo = "1234" }));
@@ -60,8 +55,7 @@ namespace Tests
         [Fact]
         public void CatalogReadsEverySongAttribute()
         {
-            string strXML = TempFile();
-            File.WriteAllText(strXML, "<MyItems><MyItem ItemName=\"a\" Width=\"800\" Height=\"600\" JumpFrame=\"3\" JumpLast=\"90\" /></MyItems>");
+            string strXML = TempXml.Create("<MyItems><MyItem ItemName=\"a\" Width=\"800\" Height=\"600\" JumpFrame=\"3\" JumpLast=\"90\" /></MyItems>");
             MyItemManagerFlash manager = new MyItemManagerFlash(strXML);
 
             Assert.True(manager.LoadAll());
@@ -76,8 +70,7 @@ namespace Tests
         [Fact]
         public void CatalogWithANonNumericSizeListsNothing()
         {
-            string strXML = TempFile();
-            File.WriteAllText(strXML, "<MyItems><MyItem ItemName=\"a\" Width=\"wide\" Height=\"600\" JumpFrame=\"0\" JumpLast=\"0\" /></MyItems>");
+            string strXML = TempXml.Create("<MyItems><MyItem ItemName=\"a\" Width=\"wide\" Height=\"600\" JumpFrame=\"0\" JumpLast=\"0\" /></MyItems>");
             MyItemManagerFlash manager = new MyItemManagerFlash(strXML);
 
             Assert.False(manager.LoadAll());

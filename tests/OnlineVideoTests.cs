@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using OnlineVideo;
 using Xunit;
@@ -7,19 +6,12 @@ namespace Tests
 {
     public class OnlineVideoTests
     {
-        static string TempFile(string strContent)
-        {
-            string strXML = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
-            if (strContent != null) File.WriteAllText(strXML, strContent);
-            return strXML;
-        }
-
         const string Series = "<MyItems><MyItem Name=\"s\" Image=\"http://h/data/images/s.jpg\" URL=\"http://h/play/s/1.htm\" OpRect=\"0,100,800,600\" PT=\"400,350\" BaseWH=\"800,600\" PartsAdd=\"-1\" PartKey=\"/play/\" ADVTime=\"10\" TitleKey=\"S \" /></MyItems>";
 
         [Fact]
         public void OnlineCatalogReadsEverySeriesAttribute()
         {
-            MyItemManager manager = new MyItemManager(TempFile(Series));
+            MyItemManager manager = new MyItemManager(TempXml.Create(Series));
 
             Assert.True(manager.LoadAll());
             MyItem item = manager.DataCollection.Single();
@@ -38,7 +30,7 @@ namespace Tests
         [Fact]
         public void OnlineCatalogWithASeriesMissingAnAttributeListsNothing()
         {
-            MyItemManager manager = new MyItemManager(TempFile(Series.Replace(" TitleKey=\"S \"", "")));
+            MyItemManager manager = new MyItemManager(TempXml.Create(Series.Replace(" TitleKey=\"S \"", "")));
 
             Assert.False(manager.LoadAll());
             Assert.Empty(manager.DataCollection);
@@ -47,7 +39,7 @@ namespace Tests
         [Fact]
         public void EpisodesFromThePartList()
         {
-            MyItemManagerPart parts = new MyItemManagerPart(TempFile(
+            MyItemManagerPart parts = new MyItemManagerPart(TempXml.Create(
                 "<MyItems><MyItem Name=\"1\" URL=\"http://h/play/s/1.htm\" DisplayName=\"One\" ADVSeconds=\"5\" />" +
                 "<MyItem Name=\"2\" URL=\"http://h/play/s/2.htm\" DisplayName=\"Two\" ADVSeconds=\"\" /></MyItems>"));
 
@@ -62,7 +54,7 @@ namespace Tests
         [Fact]
         public void PartListMissingAnAttributeListsNoEpisode()
         {
-            MyItemManagerPart parts = new MyItemManagerPart(TempFile("<MyItems><MyItem Name=\"1\" URL=\"http://h/play/s/1.htm\" ADVSeconds=\"\" /></MyItems>"));
+            MyItemManagerPart parts = new MyItemManagerPart(TempXml.Create("<MyItems><MyItem Name=\"1\" URL=\"http://h/play/s/1.htm\" ADVSeconds=\"\" /></MyItems>"));
 
             Assert.False(parts.LoadAll());
             Assert.Empty(parts.DataCollection);
@@ -83,7 +75,7 @@ namespace Tests
         [Fact]
         public void LastSeriesAndEpisodeAreKeptAcrossRuns()
         {
-            string strXML = TempFile(null);
+            string strXML = TempXml.Create(null);
             foreach (string strEpisode in new[] { "http://h/play/s/1.htm", "http://h/play/s/2.htm" })
             {
                 MyItemManagerSettings settings = new MyItemManagerSettings(strXML);
@@ -104,7 +96,7 @@ namespace Tests
         [Fact]
         public void SettingsAreNotWrittenBeforeLoadAll()
         {
-            MyItemManagerSettings settings = new MyItemManagerSettings(TempFile(null));
+            MyItemManagerSettings settings = new MyItemManagerSettings(TempXml.Create(null));
 
             Assert.False(settings.InsertOrUpdate(new MyItemSettings { ItemName = "LastCartoonTVName", ItemInfo = "s" }));
         }
