@@ -405,8 +405,35 @@ namespace OnlineVideo
 
         DispatcherTimer _TimerPrisaTix = new DispatcherTimer();
 
+        /// <summary>
+        /// The program ends itself when the launcher deletes the edition's flag file, or when the
+        /// launcher whose window handle started it is gone.
+        /// </summary>
         void _TimerPrisaTix_Tick(object sender, EventArgs e)
         {
+            bool bExit = false;
+            switch ((Application.Current as App)._onlineType)
+            {
+                case App.EOnlineType.Video:
+                    bExit = !File.Exists(App._strOnlineVideoFile);
+                    break;
+                case App.EOnlineType.Song:
+                    bExit = !File.Exists(App._strOnlineSongFile);
+                    break;
+                case App.EOnlineType.Song_Free:
+                    bExit = !File.Exists(App._strOnlineSongFile_Free);
+                    break;
+            }
+            if ((Application.Current as App)._onlineType != App.EOnlineType.Song_Free
+                && !Unmanaged.ApiIsWindow((Application.Current as App)._wndPrisaTixPowerStart))
+            {
+                bExit = true;
+            }
+
+            if (bExit)
+            {
+                btClose_Click(this, null);
+            }
         }
 
         /// <summary>
@@ -713,6 +740,9 @@ namespace OnlineVideo
         /// </summary>
         private void Window_Closed(object sender, EventArgs e)
         {
+            // A start that OnStartup refused has no settings, and nothing to end or save.
+            if ((Application.Current as App)._itemManagerSettings == null) return;
+
             _TimerMem.Stop();
             _TimerPrisaTix.Stop();
             _TimerMem.Tick -= _TimerMem_Tick;

@@ -12,7 +12,7 @@ namespace mshtml
     /// Type-equivalent interop stubs declare only the members used, and each DispId must match the
     /// COM member it binds to.
     /// </summary>
-    [ComImport, Guid("332C4425-26CB-11D0-B483-00C04FD90119"), TypeIdentifier]
+    [ComImport, Guid("332C4425-26CB-11D0-B483-00C04FD90119"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeIdentifier]
     public interface IHTMLDocument2 : IHTMLDocument
     {
         IHTMLWindow2 parentWindow
@@ -23,7 +23,7 @@ namespace mshtml
         }
     }
 
-    [ComImport, DefaultMember("item"), TypeIdentifier, Guid("332C4427-26CB-11D0-B483-00C04FD90119")]
+    [ComImport, DefaultMember("item"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch), TypeIdentifier, Guid("332C4427-26CB-11D0-B483-00C04FD90119")]
     public interface IHTMLWindow2 : IHTMLFramesCollection2
     {
         [DispId(1167)]
