@@ -25,6 +25,26 @@ namespace Tests
         }
 
         [Fact]
+        public void SettingsAreSavedUnderABareFileName()
+        {
+            string strXML = TempXml.CreateBare(null);
+            try
+            {
+                MyItemManagerSettings settings = new MyItemManagerSettings(strXML);
+                Assert.True(settings.LoadAll());
+                Assert.True(settings.InsertOrUpdate(new MyItemSettings { ItemName = "Password", ItemInfo = "1234" }));
+
+                MyItemManagerSettings atStart = new MyItemManagerSettings(strXML);
+                Assert.True(atStart.LoadAll());
+                Assert.Equal("1234", atStart.DataCollection.Single().ItemInfo);
+            }
+            finally
+            {
+                File.Delete(strXML);
+            }
+        }
+
+        [Fact]
         public void SettingsAreNotWrittenBeforeLoadAll()
         {
             string strXML = TempXml.Create(null);
@@ -65,6 +85,26 @@ namespace Tests
             Assert.Equal(600u, song.ItemHeight);
             Assert.Equal(3, song.JumpFrame);
             Assert.Equal(90, song.JumpLast);
+        }
+
+        [Fact]
+        public void CatalogFileIsCreatedByTheFirstInsert()
+        {
+            string strXML = TempXml.CreateBare(null);
+            try
+            {
+                MyItemManagerFlash manager = new MyItemManagerFlash(strXML);
+                Assert.False(manager.LoadAll());
+                Assert.True(manager.Insert(new MyItemFlash { ItemName = "a", ItemWidth = 800, ItemHeight = 600, JumpFrame = 3, JumpLast = 90 }));
+
+                MyItemManagerFlash atStart = new MyItemManagerFlash(strXML);
+                Assert.True(atStart.LoadAll());
+                Assert.Equal("a", atStart.DataCollection.Single().ItemName);
+            }
+            finally
+            {
+                File.Delete(strXML);
+            }
         }
 
         [Fact]

@@ -13,5 +13,16 @@ namespace Tests
             if (strContent != null) File.WriteAllText(strXML, strContent);
             return strXML;
         }
+
+        /// <summary>
+        /// A new bare file name, with no folder part, in the current folder; it holds strContent
+        /// when that is not null. The caller deletes it.
+        /// </summary>
+        public static string CreateBare(string strContent)
+        {
+            string strXML = Path.GetFileName(Create(null));
+            if (strContent != null) File.WriteAllText(strXML, strContent);
+            return strXML;
+        }
     }
 }

@@ -112,8 +112,8 @@ namespace KidsSong
             return true;
         }
         /// <summary>
-        /// Requires a prior successful LoadAll, since XmlObject stays null until then; no check is
-        /// made for an existing ItemName, so duplicates can be written.
+        /// Starts an empty MyItems tree when no file could be loaded, so the first insert creates
+        /// the file; no check is made for an existing ItemName, so duplicates can be written.
         /// </summary>
         public Boolean Insert(MyItemFlash entity) // 신규데이터
         {
@@ -126,6 +126,7 @@ namespace KidsSong
                  new XAttribute("JumpLast", entity.JumpLast));
 
             // The in-memory tree is changed first and then the whole file is rewritten from it.
+            if (this.XmlObject == null) this.XmlObject = new XElement("MyItems");
             this.XmlObject.Add(NewElement);
             this.Save(XmlObject);
             return true;
@@ -175,10 +176,10 @@ namespace KidsSong
             if (xmlToWrite != null)
             {
                 // 없으면 만들어라...
-                if (!Directory.Exists(Path.GetDirectoryName(FullFileName)))
+                if (Path.GetDirectoryName(FullFileName).Length > 0 && !Directory.Exists(Path.GetDirectoryName(FullFileName)))
                 {
                     // Creates the folder on the first save so WriteAllText does not fail on a
-                    // missing path.
+                    // missing path. A bare file name is in the current folder, which exists.
                     Directory.CreateDirectory(Path.GetDirectoryName(FullFileName));
                 }
                 File.WriteAllText(FullFileName, xmlToWrite.ToString());

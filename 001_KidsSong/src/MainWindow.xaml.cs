@@ -23,7 +23,7 @@ namespace KidsSong
     {
 		[DllImport("Kernel32.dll")]
         public static extern bool  
-SetProcessWorkingSetSize(IntPtr handle, int a, int b);  
+SetProcessWorkingSetSize(IntPtr handle, IntPtr a, IntPtr b);  
 
         public const string _strURLRoot = "http://www.kidsvideo.example/OnlineVideo/data/";
         string _strAdvURL = "http://www.songads.example/free/KidsSong/adv.htm";
@@ -85,7 +85,7 @@ SetProcessWorkingSetSize(IntPtr handle, int a, int b);
             {
                 // Passing -1 for both sizes asks Windows to trim the working set. This runs every
                 // 10 seconds from _TimerMem.
-                SetProcessWorkingSetSize(Process.GetCurrentProcess().Handle, -1, -1);
+                SetProcessWorkingSetSize(Process.GetCurrentProcess().Handle, (IntPtr)(-1), (IntPtr)(-1));
             }
         }
 
@@ -140,22 +140,23 @@ SetProcessWorkingSetSize(IntPtr handle, int a, int b);
             try
             {
                 var request = (HttpWebRequest)WebRequest.Create(fileURL);
-                var response = (HttpWebResponse)request.GetResponse();
-                Stream responsestream = response.GetResponseStream();
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (Stream responsestream = response.GetResponseStream())
                 // OpenOrCreate does not truncate, so callers delete the old file first, as
                 // GetDescXmlFromServer does.
-                FileStream fs = new FileStream(filePathLocal, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
-                int iCount = 0;
-                do
+                using (FileStream fs = new FileStream(filePathLocal, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read))
                 {
-                    iCount = responsestream.Read(buffer, 0, buffer.Length);
-                    if (iCount != 0)
+                    int iCount = 0;
+                    do
                     {
-                        fs.Write(buffer, 0, iCount);
+                        iCount = responsestream.Read(buffer, 0, buffer.Length);
+                        if (iCount != 0)
+                        {
+                            fs.Write(buffer, 0, iCount);
+                        }
                     }
+                    while (iCount > 0);
                 }
-                while (iCount > 0);
-                fs.Close();
             }
             catch (Exception ex)
             {
@@ -399,7 +400,7 @@ SetProcessWorkingSetSize(IntPtr handle, int a, int b);
 			    }
 
                 // Wait up to 10 x 200 ms = 2 seconds for the process to exit on its own, then kill
-                // it anyway. Kill throws once the process has exited, and the catch absorbs that.
+                // it anyway. Kill is skipped once the process has exited, so Close always runs.
                 int i = 0;
                 for (; i < 10; i++)
                 {
@@ -412,7 +413,7 @@ SetProcessWorkingSetSize(IntPtr handle, int a, int b);
 
                 try
                 {
-                    _OnlineProcessSong.Kill();
+                    if (!_OnlineProcessSong.HasExited) _OnlineProcessSong.Kill();
                     _OnlineProcessSong.Close();
                 }
                 catch (Exception ex) 
@@ -518,13 +519,14 @@ SetProcessWorkingSetSize(IntPtr handle, int a, int b);
 
                 try
                 {
-                    // If the start fails, _OnlineProcessSong keeps its previous value and the
-                    // timer below still starts.
+                    // If the start fails, the click ends here with no polling, as when
+                    // OnlineSong.exe is missing.
                     _OnlineProcessSong = Process.Start(startInfo);
                 }
                 catch (Exception ex)
                 {
                     System.Console.WriteLine(ex.ToString());
+                    return;
                 }
 
                 // Clear the old handle and restart polling, so the 1-second tick looks for the new

@@ -86,6 +86,7 @@ namespace KidsSong
         public bool Insert(MyItemSettings entity)
         {
             if (entity.ItemName == null || entity.ItemInfo == null) return false;
+            if (XmlObject.Elements(TopElementName).Any(p => p.Attribute("ItemName").Value == entity.ItemName)) return false;
 
             XElement newElement = new XElement(TopElementName,
                                         new XAttribute("ItemName", entity.ItemName),
@@ -160,7 +161,7 @@ namespace KidsSong
         {
             if (xmlToWrite == null) return;
 
-            if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(this.FullFileName))) System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(this.FullFileName));
+            if (System.IO.Path.GetDirectoryName(this.FullFileName).Length > 0 && !System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(this.FullFileName))) System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(this.FullFileName));
 
             System.IO.File.WriteAllText(this.FullFileName, xmlToWrite.ToString());
         }

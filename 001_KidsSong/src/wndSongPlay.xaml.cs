@@ -81,6 +81,7 @@ namespace KidsSong
             if (this._bRepeatOne)
             {
                 flashShow.GotoFrame(_nJumpFrame);
+                _nPrevFrame = _nJumpFrame;
                 flashShow.Play();
                 this._playTimer.Start();
             }
@@ -161,8 +162,8 @@ namespace KidsSong
         public void PlayFlash()
         {
             // This swallows the ValueChanged raised by the programmatic slider update below, so it
-            // does not write the volume back to the app a second time.
-            _bChangedVolumeBySet = true;
+            // does not write the volume back to the app a second time. An equal value raises none.
+            _bChangedVolumeBySet = sliderVolume.Value != (Application.Current as App)._SongVolume;
             sliderVolume.Value = (Application.Current as App)._SongVolume; ;
             PDSA.Common.PDSAVolume.SetVolume((Application.Current as App)._SongVolume);
             _flashItem = App._CurrentSongItem;
@@ -175,6 +176,7 @@ namespace KidsSong
                 _nJumpFrame = _flashItem._Item.JumpFrame;
                 _nJumpLast = _flashItem._Item.JumpLast;
                 flashShow.GotoFrame(_nJumpFrame);
+                _nPrevFrame = _nJumpFrame;
                 flashShow.Play();
                 flashShow.Show();
                 double zoomwidth = 1.0f;
@@ -308,6 +310,7 @@ namespace KidsSong
                 PlayPause.ToolTip = "播放";
                 _Status = m_Paused;
                 gridBottom.Visibility = System.Windows.Visibility.Visible;
+                _bPauseOut = false;
             }
             else
             {
@@ -318,6 +321,7 @@ namespace KidsSong
                 if (_Status == m_Stoped)
                 {
                     flashShow.GotoFrame(_nJumpFrame);
+                    _nPrevFrame = _nJumpFrame;
                 }
                 flashShow.Play();
                 _playTimer.Start();
@@ -376,6 +380,7 @@ namespace KidsSong
             (Application.Current as App).MessageBroker.SendMessage(new PDSAMessageBrokerMessage("BackToSongViewMsg", null));
             this.Visibility = System.Windows.Visibility.Hidden;
             this._playTimer.Stop();
+            this._playTimer2.Stop();
             flashShow.Stop();
             // The movie is replaced with a one-character name, so a later ready-state event fails
             // the length check below and does not re-enable the slider.
