@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using OnlineVideo;
 using Xunit;
@@ -91,6 +92,38 @@ namespace Tests
             Assert.True(atStart.LoadAll());
             Assert.Equal(new[] { "LastCartoonTVName=s", "LastCartoonTVURL=http://h/play/s/2.htm" },
                 atStart.DataCollection.Select(s => s.ItemName + "=" + s.ItemInfo));
+        }
+
+        [Fact]
+        public void ChangesAreSavedUnderABareFileName()
+        {
+            string strSettings = TempXml.CreateBare(null);
+            string strParts = TempXml.CreateBare("<MyItems />");
+            string strSeries = TempXml.CreateBare(Series);
+            try
+            {
+                MyItemManagerSettings settings = new MyItemManagerSettings(strSettings);
+                Assert.True(settings.LoadAll());
+                Assert.True(settings.InsertOrUpdate(new MyItemSettings { ItemName = "LastCartoonTVName", ItemInfo = "s" }));
+                MyItemManagerPart parts = new MyItemManagerPart(strParts);
+                Assert.True(parts.LoadAll());
+                Assert.True(parts.InsertOrUpdate(new MyItemPart { ItemName = "1", ItemURL = "http://h/play/s/1.htm", ItemDispName = "", ItemADVSeconds = "" }));
+                MyItemManager series = new MyItemManager(strSeries);
+                Assert.True(series.LoadAll());
+                MyItem item = series.DataCollection.Single();
+                item.ItemADVTime = "20";
+                Assert.True(series.Update(item));
+
+                Assert.Contains("LastCartoonTVName", File.ReadAllText(strSettings));
+                Assert.Contains("http://h/play/s/1.htm", File.ReadAllText(strParts));
+                Assert.Contains("ADVTime=\"20\"", File.ReadAllText(strSeries));
+            }
+            finally
+            {
+                File.Delete(strSettings);
+                File.Delete(strParts);
+                File.Delete(strSeries);
+            }
         }
 
         [Fact]

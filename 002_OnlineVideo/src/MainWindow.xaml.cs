@@ -25,7 +25,7 @@ namespace OnlineVideo
         /// Passing -1 for both sizes asks Windows to trim as much of the working set as it can.
         /// </summary>
         [DllImport("Kernel32.dll")]
-        public static extern bool SetProcessWorkingSetSize(IntPtr handle, int a, int b);
+        public static extern bool SetProcessWorkingSetSize(IntPtr handle, IntPtr a, IntPtr b);
         DispatcherTimer _TimerMem = new DispatcherTimer();
 
 
@@ -81,7 +81,7 @@ namespace OnlineVideo
 
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
-                SetProcessWorkingSetSize(Process.GetCurrentProcess().Handle, -1, -1);
+                SetProcessWorkingSetSize(Process.GetCurrentProcess().Handle, (IntPtr)(-1), (IntPtr)(-1));
             }
         }
 
@@ -197,7 +197,7 @@ namespace OnlineVideo
         /// <summary>
         /// Any existing copy is deleted before the request, so a failed download never leaves the
         /// previous version in place. This returns true only after the stream has been read to its
-        /// end, and false on any exception.
+        /// end, and false on any exception, after deleting what was written.
         /// </summary>
         static bool DownloadFile(string fileURL, string filePathLocal)
         {
@@ -214,24 +214,25 @@ namespace OnlineVideo
             try
             {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(fileURL);
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                Stream stream = response.GetResponseStream();
-
-                FileStream fs = new FileStream(filePathLocal, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read);
-                int n = 0;
-                do
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                using (Stream stream = response.GetResponseStream())
+                using (FileStream fs = new FileStream(filePathLocal, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.Read))
                 {
-                    n = stream.Read(buf, 0, buf.Length);
-                    if (n != 0)
+                    int n = 0;
+                    do
                     {
-                        fs.Write(buf, 0, n);
-                    }
-                } while (n > 0);
-                fs.Close();
+                        n = stream.Read(buf, 0, buf.Length);
+                        if (n != 0)
+                        {
+                            fs.Write(buf, 0, n);
+                        }
+                    } while (n > 0);
+                }
             }
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.ToString());
+                File.Delete(filePathLocal);
                 return false;
             }
             return true;

@@ -175,7 +175,7 @@ namespace OnlineVideo
                 return;
 
             /// Check to see if the needed path exists
-            if (false == System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(FullFileName))) System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(FullFileName));
+            if (System.IO.Path.GetDirectoryName(FullFileName).Length > 0 && false == System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(FullFileName))) System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(FullFileName));
 
             System.IO.File.WriteAllText(FullFileName, xmlToWrite.ToString());
         }	

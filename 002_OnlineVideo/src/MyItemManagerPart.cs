@@ -179,7 +179,7 @@ namespace OnlineVideo
         {
             if (xmlToWrite != null)
             {
-                if(!Directory.Exists(Path.GetDirectoryName(this.FullFileName)))
+                if(Path.GetDirectoryName(this.FullFileName).Length > 0 && !Directory.Exists(Path.GetDirectoryName(this.FullFileName)))
                     Directory.CreateDirectory(Path.GetDirectoryName(this.FullFileName));
 
                 File.WriteAllText(this.FullFileName, xmlToWrite.ToString());

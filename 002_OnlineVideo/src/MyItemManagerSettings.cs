@@ -118,9 +118,11 @@ namespace OnlineVideo
         /// <param name="entity">MyItemSettings object.</param>
         public bool Insert(MyItemSettings entity)
         {
-            // Adds without a duplicate check; InsertOrUpdate checks the name first. DataCollection
-            // is not updated, so call LoadAll to refresh it.
+            // A name that is already stored is refused, as InsertOrUpdate would update it.
+            // DataCollection is not updated, so call LoadAll to refresh it.
             if (entity.ItemName == null || entity.ItemInfo == null)
+                return false;
+            if (XmlObject.Elements(TopElementName).Any(p => p.Attribute("ItemName").Value == entity.ItemName))
                 return false;
             XElement xmlToWrite = new XElement(TopElementName,
                     new XAttribute("ItemName", entity.ItemName),
@@ -221,7 +223,7 @@ namespace OnlineVideo
         {
             if (xmlToWrite != null)
             {
-                if (!Directory.Exists(Path.GetDirectoryName(FullFileName)))
+                if (Path.GetDirectoryName(FullFileName).Length > 0 && !Directory.Exists(Path.GetDirectoryName(FullFileName)))
                     Directory.CreateDirectory(Path.GetDirectoryName(FullFileName));
                 File.WriteAllText(FullFileName, xmlToWrite.ToString());
             }

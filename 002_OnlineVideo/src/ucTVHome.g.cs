@@ -240,6 +240,10 @@ namespace OnlineVideo {
             {
                 this.txtAbout.Text = System.IO.File.ReadAllText(theTV._Item._txtPath);
             }
+            else
+            {
+                this.txtAbout.Text = "";
+            }
         }
         
         private void bdPrevPage_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)

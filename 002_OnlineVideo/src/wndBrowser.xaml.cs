@@ -178,11 +178,11 @@ namespace OnlineVideo
         {
             if (_bClosing) return;
             Browser b = (Browser)sender;
-            // A failed navigation ends on navcancl.htm, so the centre overlay shows the network
-            // error instead of a countdown.
+            // A failed navigation ends on navcancl.htm, so the centre overlay, when StartShowTV
+            // made one, shows the network error instead of a countdown.
             if (b.Document.Url.OriginalString.Contains("ieframe.dll/navcancl.htm"))
             {
-                _wndCenter.OnNavigateFailed();
+                if (_wndCenter != null) _wndCenter.OnNavigateFailed();
                 return;
             }
             // In TV mode the countdown is started from _myTimer_Tick when the part changes, not on
@@ -259,14 +259,14 @@ namespace OnlineVideo
                 if (_bIsTV)
                 {
                     // The title is expected to start with _strTitleKey; only the text after it is
-                    // searched for a part number.
+                    // searched for a part number. A title shorter than the key leaves no text.
                     int nHead = _strTitleKey.Length;
                     // strWebTitle keeps the last title handled, so each title is processed once.
                     if (strWebTitle != myBrowser.DocumentTitle)
                     {
                         strWebTitle = myBrowser.DocumentTitle;
 
-                        string s = GetPart(myBrowser.DocumentTitle.Substring(nHead));
+                        string s = GetPart(myBrowser.DocumentTitle.Substring(Math.Min(nHead, myBrowser.DocumentTitle.Length)));
                         if (hwndFlm != IntPtr.Zero)
                         {
                             try
@@ -276,6 +276,8 @@ namespace OnlineVideo
                             catch (Exception eKey)
                             {
                                 System.Console.Write(eKey.ToString());
+                                // Forgets the title, so the next tick handles it again.
+                                strWebTitle = "";
                                 return;
                             }
                         }
@@ -363,6 +365,9 @@ namespace OnlineVideo
             _bIsTV = true;
             _strCurrentPart = "";
             _bClosing = false;
+            // Cleared at every start, even one that returns early below, so EndShow runs once per
+            // show.
+            _bEndShowed = false;
             Show();
             _wndBack.Owner = App.Current.MainWindow;
             _wndBack.Show();
@@ -437,9 +442,6 @@ namespace OnlineVideo
             _wndBottom.Show();
             _myTimer.Stop();
             _myTimer.Start();
-
-            // Cleared only on a full start, so EndShow runs once per show.
-            _bEndShowed = false;
         }
 
         /// <summary>

@@ -24,8 +24,8 @@ namespace OnlineVideo
         {
             _nWaitSeconds--;
             tbWaitSeconds.Text = _nWaitSeconds.ToString();
-            // Only an exact 0 stops the timer; a countdown started at 0 or below goes negative.
-            if (_nWaitSeconds == 0)
+            // Zero or below stops the timer, so a countdown started at 0 or below ends at once.
+            if (_nWaitSeconds <= 0)
             {
                 _myTimer.Stop();
                 ((App)Application.Current)._wndBrowser.MaybeScroll();
