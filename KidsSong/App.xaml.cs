@@ -100,11 +100,11 @@ namespace KidsSong
             if (e.ExceptionObject != null) PDSAGlobal.Log(e.ExceptionObject.ToString());
         }
 
-        private PDSAMessageBroker i;
+        private PDSAMessageBroker _messageBroker;
         public PDSAMessageBroker MessageBroker
         {
-            get { return i; }
-            set { i = value; }
+            get { return _messageBroker; }
+            set { _messageBroker = value; }
         }
 
         public void VolumeEnableAll()
@@ -118,7 +118,7 @@ namespace KidsSong
                 {
                     System.Diagnostics.ProcessStartInfo processStartInfo = new System.Diagnostics.ProcessStartInfo();
                     processStartInfo.FileName = strProgram;
-                    processStartInfo.Arguments = string.Format("-ve");
+                    processStartInfo.Arguments = "-ve";
                     System.Diagnostics.Process.Start(processStartInfo);
                 }
             }

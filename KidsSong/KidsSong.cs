@@ -49,8 +49,7 @@ namespace KidsSong
     {
         #region 생성자 및 멤버 변수
         /// <summary>
-        /// Element name used by Insert, Update and Delete; LoadAll searches the literal "MyItem",
-        /// so both must stay equal.
+        /// Element name used by LoadAll, Insert, Update and Delete.
         /// </summary>
         string TopElementName = "MyItem"; // 이건 각자 본인이 지정해서 사용하는 것임.
         XElement XmlObject = null; // 최상위 XElement
@@ -93,7 +92,7 @@ namespace KidsSong
                 XmlObject = XElement.Load(FullFileName);
                 // Reads every MyItem element; a missing attribute or a non-numeric value throws
                 // and makes LoadAll return false with DataCollection left empty.
-                IEnumerable<MyItemFlash> elements = from prod in XmlObject.Descendants("MyItem")
+                IEnumerable<MyItemFlash> elements = from prod in XmlObject.Descendants(TopElementName)
                                                     select new MyItemFlash()
                                                     {
                          ItemName = prod.Attribute("ItemName").Value

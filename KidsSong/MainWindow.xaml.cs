@@ -135,7 +135,6 @@ SetProcessWorkingSetSize(IntPtr handle, IntPtr a, IntPtr b);
             if(!Directory.Exists(Path.GetDirectoryName(filePathLocal)))
                 Directory.CreateDirectory(Path.GetDirectoryName(filePathLocal));
             
-            StringBuilder sb = new StringBuilder();
             Byte[] buffer = new byte[8192];
             try
             {
@@ -210,21 +209,21 @@ SetProcessWorkingSetSize(IntPtr handle, IntPtr a, IntPtr b);
                 {
                     strContentServer = File.ReadAllText(strPathLocalINITXml); 
 
-                    // The text before the fetch is split into aryServer and the freshly fetched
-                    // text into aryLocal. The update marker is created only when the fetched first
+                    // The text before the fetch is split into aryLocal and the freshly fetched
+                    // text into aryServer. The update marker is created only when the fetched first
                     // field is larger, e.g. an old value of 3 and a new value of 4.
-                    string[] aryServer = strContentLocal.Split(new char[1] {','});
-                    string[] aryLocal = strContentServer.Split(new char[1] {','});
+                    string[] aryLocal = strContentLocal.Split(new char[1] {','});
+                    string[] aryServer = strContentServer.Split(new char[1] {','});
                     // With fewer than four comma-separated fields on either side, the version
                     // comparison is skipped. An empty old text splits into one field, so a first
                     // run never creates the marker.
-                    if (aryServer.Count() >= 4 && aryLocal.Count() >= 4)
+                    if (aryLocal.Count() >= 4 && aryServer.Count() >= 4)
                     {
                         try
                         {
-                            int iServer = Convert.ToInt32(aryServer[0]);
                             int iLocal = Convert.ToInt32(aryLocal[0]);
-                            if (iLocal > iServer)
+                            int iServer = Convert.ToInt32(aryServer[0]);
+                            if (iServer > iLocal)
                             {
                                 // The marker file is never deleted here. Once it exists it stays
                                 // until something else removes it.
@@ -243,8 +242,8 @@ SetProcessWorkingSetSize(IntPtr handle, IntPtr a, IntPtr b);
                     // The fifth field turns the ad banner on or off: 0 hides it and any other
                     // number shows it. When the field is missing, iAdvStatus stays 1 and the
                     // banner shows. A non-numeric value throws here, outside the try above.
-                    if (aryLocal.Count() >= 5)
-                        iAdvStatus = Convert.ToInt32(aryLocal[4]);
+                    if (aryServer.Count() >= 5)
+                        iAdvStatus = Convert.ToInt32(aryServer[4]);
 
                 }
 
@@ -274,7 +273,7 @@ SetProcessWorkingSetSize(IntPtr handle, IntPtr a, IntPtr b);
             string strParam = "OPType=KidsSong" +
                                 "&ID=" + PDSASystem.GetProcessorID();
             string strURL = "http://www.kidsvideo.example/free/clientReport.aspx";
-            string strRet = http.HttpGet(strURL,strParam);
+            http.HttpGet(strURL,strParam);
 
         }
 
@@ -760,8 +759,7 @@ SetProcessWorkingSetSize(IntPtr handle, IntPtr a, IntPtr b);
         /// </summary>
         private void MessageBroker_MessageReceived(object sender, PDSAMessageBrokerEventArgs e)
         {
-            string msgName = e.MessageName;
-            switch (msgName)
+            switch (e.MessageName)
             {
                 case "SongPlayMSG":
                     (Application.Current as App)._wndSongPlay.StartShow();

@@ -66,7 +66,7 @@ namespace KidsSong
             {
                 XmlObject = XElement.Load(this.FullFileName);
 
-                IEnumerable<MyItemSettings> myitem = from prod in XmlObject.Descendants("MyItem")
+                IEnumerable<MyItemSettings> myitem = from prod in XmlObject.Descendants(TopElementName)
                                                      select new MyItemSettings()
                                                      {
                                                          ItemName = prod.Attribute("ItemName").Value,

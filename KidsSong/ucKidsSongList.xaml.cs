@@ -22,21 +22,21 @@ namespace KidsSong
             // 中文儿歌
             //------------------------------
             sFilePath = PDSAFileCommon.GetCurrentDirectory() + "\\xml\\ChineseSong.xml";
-            ucSongGroup dt = new ucSongGroup(sFilePath, "\\data\\Song\\chinese\\");
-            dt.txtTitle.Text = "中文儿歌";
+            ucSongGroup chineseGroup = new ucSongGroup(sFilePath, "\\data\\Song\\chinese\\");
+            chineseGroup.txtTitle.Text = "中文儿歌";
             // Width follows the primary screen, not this control: on a 1920-pixel-wide screen it
             // is 1920 - 300 - 20 = 1600.
-            dt.Width = SystemParameters.PrimaryScreenWidth - 300-  20;
-            stackPanel1.Children.Add(dt);
+            chineseGroup.Width = SystemParameters.PrimaryScreenWidth - 300-  20;
+            stackPanel1.Children.Add(chineseGroup);
             //------------------------------
             // 英文儿歌
             //------------------------------
             sFilePath = PDSAFileCommon.GetCurrentDirectory() + "\\xml\\EnglishSong.xml";
-            ucSongGroup dt2 = new ucSongGroup(sFilePath, "\\data\\Song\\english\\");
-            dt2.txtTitle.Text = "英语儿歌";
+            ucSongGroup englishGroup = new ucSongGroup(sFilePath, "\\data\\Song\\english\\");
+            englishGroup.txtTitle.Text = "英语儿歌";
             // Keep this 300 in step with the 300 subtracted from the Chinese group's width.
-            dt2.Width = 300;
-            stackPanel1.Children.Add(dt2);
+            englishGroup.Width = 300;
+            stackPanel1.Children.Add(englishGroup);
             //------------------------------
         }
 

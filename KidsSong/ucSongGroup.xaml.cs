@@ -39,9 +39,9 @@ namespace KidsSong
 
                     if (File.Exists(o._itemPath) == false) continue;
 
-                    ucFlashItem ab = new ucFlashItem();
-                    ab._Item= o;
-                    wrapPanel1.Children.Add(ab);
+                    ucFlashItem flashItem = new ucFlashItem();
+                    flashItem._Item= o;
+                    wrapPanel1.Children.Add(flashItem);
                 }
             }
         }

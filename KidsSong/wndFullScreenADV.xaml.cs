@@ -13,7 +13,7 @@ namespace KidsSong
     public partial class wndFullScreenADV : Window
     {
         string _strFullScreenAdvURL = "http://www.kidssong.example/KidsSong/fulladv.htm";
-        DispatcherTimer _Timer1 = new DispatcherTimer();
+        DispatcherTimer _TimerCountDown = new DispatcherTimer();
         int _nCountDown = 10;
 
         public wndFullScreenADV()
@@ -27,7 +27,7 @@ namespace KidsSong
             txtCountDown.Text = _nCountDown.ToString();
             if (_nCountDown == 0)
             {
-                _Timer1.Stop();
+                _TimerCountDown.Stop();
                 this.Close();
             }
         }
@@ -36,9 +36,9 @@ namespace KidsSong
         {
             myBrowserADV.Navigate(new Uri(_strFullScreenAdvURL));
 
-            _Timer1.Tick += new EventHandler(_Timer1_Tick);
-            _Timer1.Interval = TimeSpan.FromSeconds(1);
-            _Timer1.Start();
+            _TimerCountDown.Tick += new EventHandler(_Timer1_Tick);
+            _TimerCountDown.Interval = TimeSpan.FromSeconds(1);
+            _TimerCountDown.Start();
 
             txtCountDown.Text = _nCountDown.ToString();
         }

@@ -38,8 +38,8 @@ namespace KidsSong
 
         private void btChangePWD_Click(object sender, RoutedEventArgs e)
         {
-            wndSetPWD wndX = new wndSetPWD();
-            wndX.ShowDialog();
+            wndSetPWD wndChangePWD = new wndSetPWD();
+            wndChangePWD.ShowDialog();
         }
 
         

@@ -24,7 +24,7 @@ namespace KidsSong
         private int _Status = m_Stoped;
         private bool _bChangedTimeByTimer = false;
         private DispatcherTimer _playTimer = new DispatcherTimer();
-        private DispatcherTimer _playTimer2 = new DispatcherTimer();
+        private DispatcherTimer _playEndTimer = new DispatcherTimer();
         private ucFlashItem _flashItem = new ucFlashItem();
         private bool _bRepeatOne = false;
         private bool _bRepeatAll = true;
@@ -49,8 +49,8 @@ namespace KidsSong
             sliderTime.IsEnabled = false;
             _playTimer.Interval = TimeSpan.FromMilliseconds(App._SongTimerInterval);
             _playTimer.Tick += new EventHandler(_playTimer_Tick);
-            _playTimer2.Interval = TimeSpan.FromSeconds(3);
-            _playTimer2.Tick += new EventHandler(_playTimer2_Tick);
+            _playEndTimer.Interval = TimeSpan.FromSeconds(3);
+            _playEndTimer.Tick += new EventHandler(_playEndTimer_Tick);
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -102,10 +102,10 @@ namespace KidsSong
             }
         }
 
-        private void _playTimer2_Tick(Object sender, EventArgs e)
+        private void _playEndTimer_Tick(Object sender, EventArgs e)
         {
             // This is a one-shot timer: stop it before PlayEnded so it fires only once per end.
-            _playTimer2.Stop();
+            _playEndTimer.Stop();
             PlayEnded(sender, e);
         }
 
@@ -119,12 +119,12 @@ namespace KidsSong
                 if (_nPrevFrame > _nJumpFrame + 25)
                 {
                     // Reaching the clip's last frame ends it at once and resets the stall counter.
-                    if (_nPrevFrame == Convert.ToInt32(flashShow.TotalFrames))
+                    if (_nPrevFrame == flashShow.TotalFrames)
                     {
                         _nJudgeStopCount = 0;
                         PlayEnded(sender, e);
                     }
-                    else if (_nPrevFrame == Convert.ToInt32(flashShow.FrameNum))
+                    else if (_nPrevFrame == flashShow.FrameNum)
                     {
                         _nJudgeStopCount++;
                         if (_nJudgeStopCount > (Application.Current as App)._SongEndJudgeTime / App._SongTimerInterval)
@@ -142,21 +142,21 @@ namespace KidsSong
             else
             {
                 // When JumpLast is set, the clip ends on reaching that frame rather than the
-                // movie's end. Playback halts and _playTimer2 calls PlayEnded after 3 seconds, so
+                // movie's end. Playback halts and _playEndTimer calls PlayEnded after 3 seconds, so
                 // the last frame stays on screen first.
                 if (_nPrevFrame > _nJumpLast - 1)
                 {
                     _nJudgeStopCount = 0;
                     _playTimer.Stop();
                     flashShow.StopPlay();
-                    _playTimer2.Start();
+                    _playEndTimer.Start();
                 }
             }
-            _nPrevFrame = Convert.ToInt32(flashShow.FrameNum);
+            _nPrevFrame = flashShow.FrameNum;
             // This marks the next slider change as coming from playback, so
             // sliderTime_ValueChanged does not treat it as a user seek.
             _bChangedTimeByTimer = true;
-            sliderTime.Value = Convert.ToInt32(flashShow.FrameNum);
+            sliderTime.Value = flashShow.FrameNum;
         }
 
         public void PlayFlash()
@@ -164,7 +164,7 @@ namespace KidsSong
             // This swallows the ValueChanged raised by the programmatic slider update below, so it
             // does not write the volume back to the app a second time. An equal value raises none.
             _bChangedVolumeBySet = sliderVolume.Value != (Application.Current as App)._SongVolume;
-            sliderVolume.Value = (Application.Current as App)._SongVolume; ;
+            sliderVolume.Value = (Application.Current as App)._SongVolume;
             PDSA.Common.PDSAVolume.SetVolume((Application.Current as App)._SongVolume);
             _flashItem = App._CurrentSongItem;
             if (System.IO.File.Exists(_flashItem._Item._itemPath))
@@ -380,7 +380,7 @@ namespace KidsSong
             (Application.Current as App).MessageBroker.SendMessage(new PDSAMessageBrokerMessage("BackToSongViewMsg", null));
             this.Visibility = System.Windows.Visibility.Hidden;
             this._playTimer.Stop();
-            this._playTimer2.Stop();
+            this._playEndTimer.Stop();
             flashShow.Stop();
             // The movie is replaced with a one-character name, so a later ready-state event fails
             // the length check below and does not re-enable the slider.
