@@ -108,12 +108,12 @@ namespace OnlineVideo {
                     string path = PDSA.Common.PDSAFileCommon.GetExeDirectory() + @"\VC\VCTools.exe";
                     if (System.IO.File.Exists(path) == true)
                     {
-                        foreach (System.Diagnostics.Process pp in procs)
+                        foreach (System.Diagnostics.Process proc in procs)
                         {
                             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo()
                             {
                                 FileName = path,
-                                Arguments = string.Format("-vms {0}", pp.Id)
+                                Arguments = string.Format("-vms {0}", proc.Id)
                             });
                         }
                     }
@@ -136,7 +136,7 @@ namespace OnlineVideo {
                     System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo()
                     {
                         FileName = path,
-                        Arguments = string.Format("-ve")
+                        Arguments = "-ve"
                     });
                 }
 
@@ -150,13 +150,13 @@ namespace OnlineVideo {
 
 		public void SaveData()
         {
-            MyItemSettings it = new MyItemSettings();
-            it.ItemName = "LastCartoonTVName";
-            it.ItemInfo = this._strLastCartoonTVName;
-            this._itemManagerSettings.InsertOrUpdate(it);
-            it.ItemName = "LastCartoonTVURL";
-            it.ItemInfo = this._strLastCartoonTVURL;
-            this._itemManagerSettings.InsertOrUpdate(it);
+            MyItemSettings item = new MyItemSettings();
+            item.ItemName = "LastCartoonTVName";
+            item.ItemInfo = this._strLastCartoonTVName;
+            this._itemManagerSettings.InsertOrUpdate(item);
+            item.ItemName = "LastCartoonTVURL";
+            item.ItemInfo = this._strLastCartoonTVURL;
+            this._itemManagerSettings.InsertOrUpdate(item);
         }
         
         private static void UnhandledExceptionOccurred(object sender, System.UnhandledExceptionEventArgs e)

@@ -17,13 +17,7 @@ namespace OnlineVideo
     [ClassInterface(ClassInterfaceType.AutoDispatch)]  
     public class ExtendedWebBrowser : WebBrowser  
     {  
-        /// <summary>
-        /// Same value as the literal 528 that WndProc matches on.
-        /// </summary>
-        const int WM_PARENTNOTIFY = 0x0210;  //528
-        /// <summary>
-        /// Matched as the literal 2 against the WParam of WM_PARENTNOTIFY.
-        /// </summary>
+        const int WM_PARENTNOTIFY = 0x0210;
         const int WM_DESTROY = 0x0002;
         /// <summary>  
         /// Gets the native ActiveX interface.  
@@ -38,7 +32,7 @@ namespace OnlineVideo
         }  
 
         /// <summary>
-        /// A WParam of 2 (WM_DESTROY) reports that a child window is being destroyed, as when a
+        /// A WParam of WM_DESTROY reports that a child window is being destroyed, as when a
         /// page closes its window. If the browser sits directly in a TabPage inside a TabControl,
         /// that tab is removed.
         /// </summary>
@@ -46,18 +40,18 @@ namespace OnlineVideo
         {
             switch (m.Msg)
             {
-                case 528://WM_PARENTNOTIFY:
+                case WM_PARENTNOTIFY:
                 if (!DesignMode)
                 {
-                    if (m.WParam.ToInt32() == 2)
+                    if (m.WParam.ToInt32() == WM_DESTROY)
                     {
-                        TabPage p1 = Parent as System.Windows.Forms.TabPage;
-                        if (p1 != null)
+                        TabPage tabPage = Parent as TabPage;
+                        if (tabPage != null)
                         {
-                            System.Windows.Forms.TabControl c1 = p1.Parent as System.Windows.Forms.TabControl;
-                            if (c1 != null)
+                            TabControl tabControl = tabPage.Parent as TabControl;
+                            if (tabControl != null)
                             {
-                                c1.TabPages.Remove(p1);
+                                tabControl.TabPages.Remove(tabPage);
                             }
                         }
                     }

@@ -209,7 +209,6 @@ namespace OnlineVideo
                 File.Delete(filePathLocal);
             }
 
-            StringBuilder sb = new StringBuilder();
             byte[] buf = new byte[8192];
             try
             {
@@ -342,15 +341,14 @@ namespace OnlineVideo
                         // Asset URLs are derived from the image URL: .../images/a.jpg becomes
                         // .../xml/a.xml and .../text/a.txt. Replace changes every occurrence in
                         // the URL.
-                        string strXMLURL = strImageURL.Replace("/images/", "/xml/");
-                        string strXMLURL2 = strXMLURL.Replace(".jpg", ".xml");
+                        string strXMLURL = strImageURL.Replace("/images/", "/xml/").Replace(".jpg", ".xml");
                         int iAdd = Convert.ToInt32(item.ItemPartsAdd);
                         // Only items with a negative ItemPartsAdd get an XML file, and it is
                         // fetched on every pass, even when a copy exists.
                         if (iAdd < 0)
                         {
                             strImageLocalPath = PDSAFileCommon.GetCurrentDirectory() + "\\OnlineVideoData\\" + "xml\\" + item.ItemName + ".xml";
-                            if (!DownloadFile(strXMLURL2, strImageLocalPath))
+                            if (!DownloadFile(strXMLURL, strImageLocalPath))
                             {
                                 _bAllDownloadOK = false;
                             }
@@ -359,11 +357,10 @@ namespace OnlineVideo
                         // The variable is reused for the text path; the image path is no longer
                         // needed.
                         strImageLocalPath = PDSAFileCommon.GetCurrentDirectory() + "\\OnlineVideoData\\" + "text\\" + item.ItemName + ".txt";
-                        string strTXTURL = strImageURL.Replace("/images/", "/text/");
-                        string strTXT = strTXTURL.Replace(".jpg", ".txt");
+                        string strTXTURL = strImageURL.Replace("/images/", "/text/").Replace(".jpg", ".txt");
                         if (!File.Exists(strImageLocalPath))
                         {
-                            if (!DownloadFile(strTXT, strImageLocalPath))
+                            if (!DownloadFile(strTXTURL, strImageLocalPath))
                             {
                                 _bAllDownloadOK = false;
                             }
@@ -485,9 +482,7 @@ namespace OnlineVideo
                         // Without the first-run file, no advert is shown.
                         if (File.Exists(_strFirstRunFile))
                         {
-                            System.DateTime dtCreateTime = File.GetCreationTime(_strFirstRunFile);
-
-                            DateTime timeBegin = dtCreateTime;
+                            DateTime timeBegin = File.GetCreationTime(_strFirstRunFile);
                             DateTime timeEnd = timeBegin + TimeSpan.FromDays(nADVDays);
                             TimeSpan ts = timeEnd - DateTime.Now;
 
@@ -496,8 +491,8 @@ namespace OnlineVideo
                             // hours ago, ts is 12 h and Days is 0.
                             if (ts.Days <= 0)
                             {
-                                wndFullScreenADV w = new wndFullScreenADV(nADVSeconds);
-                                w.Show();
+                                wndFullScreenADV wndADV = new wndFullScreenADV(nADVSeconds);
+                                wndADV.Show();
                             }
                         }
                     }
@@ -563,10 +558,10 @@ namespace OnlineVideo
                     // still request one. A non-numeric field 0 is reported as a data error.
                     if (!(strArrInit.Count() < 4))
                     {
-                        int iID1 = Convert.ToInt32(strArrInit[0]);
-                        int iID2 = Convert.ToInt32(strArrInit_Web[0]);
+                        int iLocalVersion = Convert.ToInt32(strArrInit[0]);
+                        int iServerVersion = Convert.ToInt32(strArrInit_Web[0]);
                         // Only a higher server version forces the catalog to be re-downloaded.
-                        if (iID2 > iID1)
+                        if (iServerVersion > iLocalVersion)
                         {
                             _bMustUpdateVideoXml = true;
                         }

@@ -133,7 +133,7 @@ namespace OnlineVideo
         {
             XElement elem =
                 (from items in XmlObject.Descendants(TopElementName)
-                 where (string)items.Attribute("Name").Value == entity.ItemName
+                 where items.Attribute("Name").Value == entity.ItemName
                  select items).SingleOrDefault();
 
             elem.Attribute("Name").Value = entity.ItemName;
@@ -157,7 +157,7 @@ namespace OnlineVideo
         {
             XElement elem =
                 (from items in XmlObject.Descendants(TopElementName)
-                 where (string)items.Attribute("Name").Value == entity.ItemName
+                 where items.Attribute("Name").Value == entity.ItemName
                  select items).SingleOrDefault();
             // Throws NullReferenceException when no element has the entity's name.
             elem.Remove();

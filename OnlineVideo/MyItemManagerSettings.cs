@@ -96,7 +96,7 @@ namespace OnlineVideo
             try
             {
                 XmlObject = XElement.Load(FullFileName);
-                var query = from prod in XmlObject.Descendants("MyItem")
+                var query = from prod in XmlObject.Descendants(TopElementName)
                             select new MyItemSettings
                             {
                              ItemName = prod.Attribute("ItemName").Value,
@@ -140,17 +140,17 @@ namespace OnlineVideo
             if (entity.ItemName == null || entity.ItemInfo == null || XmlObject == null)
                 return false;
             // SingleOrDefault throws if two elements share a name, so names must stay unique.
-            var query = (from p in XmlObject.Elements(TopElementName)
+            var element = (from p in XmlObject.Elements(TopElementName)
                          where p.Attribute("ItemName").Value == entity.ItemName
                          select p).SingleOrDefault();
-            if (query == null)
+            if (element == null)
             {
                 Insert(entity);
             }
             else
             {
-                query.Attribute("ItemName").Value = entity.ItemName;
-                query.Attribute("ItemInfo").Value = entity.ItemInfo;
+                element.Attribute("ItemName").Value = entity.ItemName;
+                element.Attribute("ItemInfo").Value = entity.ItemInfo;
                 Save(XmlObject);
             }
             return true;
@@ -166,13 +166,13 @@ namespace OnlineVideo
 
             // Same uniqueness rule as InsertOrUpdate. An unknown name returns false and writes
             // nothing.
-            var query = (from elem in XmlObject.Descendants(TopElementName)
+            var element = (from elem in XmlObject.Descendants(TopElementName)
                          where elem.Attribute("ItemName").Value == entity.ItemName
                          select elem).SingleOrDefault();
-            if (query == null)
+            if (element == null)
                 return false;
-            query.Attribute("ItemName").Value = entity.ItemName;
-            query.Attribute("ItemInfo").Value = entity.ItemInfo;
+            element.Attribute("ItemName").Value = entity.ItemName;
+            element.Attribute("ItemInfo").Value = entity.ItemInfo;
             Save(XmlObject);
 
             return true;
@@ -186,12 +186,12 @@ namespace OnlineVideo
         {
             if (entity.ItemName == null)
                 return false;
-            var query = (from elem in XmlObject.Descendants(TopElementName)
+            var element = (from elem in XmlObject.Descendants(TopElementName)
                          where elem.Attribute("ItemName").Value == entity.ItemName
                          select elem).SingleOrDefault();
-            if (query == null)
+            if (element == null)
                 return false;
-            query.Remove();
+            element.Remove();
             Save(XmlObject);
 
             return true;

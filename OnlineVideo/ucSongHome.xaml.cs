@@ -33,7 +33,7 @@ namespace OnlineVideo
         {
             InitializeComponent();
 
-            _myTimer.Tick += new EventHandler(_Timer_Tick);
+            _myTimer.Tick += new EventHandler(_myTimer_Tick);
             // The first tick comes 200 ms after Select and checks the rebuilt episode list once.
             _myTimer.Interval = TimeSpan.FromMilliseconds(200);
         }
@@ -203,17 +203,17 @@ namespace OnlineVideo
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void _Timer_Tick(object sender, EventArgs e)
+        private void _myTimer_Tick(object sender, EventArgs e)
         {
             // One-shot: stopped at once, so each Select yields a single check.
             _myTimer.Stop();
-            ucTVPart theFirstuc;
+            ucTVPart ucPart;
 
             // 选择
             foreach (object item in wrapParts.Children)
             {
-                theFirstuc = (ucTVPart)item;
-                if (theFirstuc._bSelected)
+                ucPart = (ucTVPart)item;
+                if (ucPart._bSelected)
                 {
                     _bSelected = true;
                     break;
@@ -223,8 +223,8 @@ namespace OnlineVideo
             // it is.
             if ((!_bSelected) && (wrapParts.Children.Count > 0))
             {
-                theFirstuc = (ucTVPart)wrapParts.Children[0];
-                theFirstuc.SelectOut();
+                ucPart = (ucTVPart)wrapParts.Children[0];
+                ucPart.SelectOut();
             }
         }
 

@@ -104,7 +104,7 @@ namespace OnlineVideo {
         {
             InitializeComponent();
 
-            this._myTimer.Tick += new EventHandler(_Timer_Tick);
+            this._myTimer.Tick += new EventHandler(_myTimer_Tick);
             this._myTimer.Interval = TimeSpan.FromMilliseconds(200);
         }
         
@@ -124,15 +124,15 @@ namespace OnlineVideo {
                 item._txtPath = PDSA.Common.PDSAFileCommon.GetCurrentDirectory() + @"\OnlineVideoData\text\" + item.ItemName + ".txt";
                 item._partXmlPath = PDSA.Common.PDSAFileCommon.GetCurrentDirectory() + @"\OnlineVideoData\xml\" + item.ItemName + ".xml";
 
-                ucTVItem u = new ucTVItem();
+                ucTVItem tvItem = new ucTVItem();
 
-                u._Item = item;
+                tvItem._Item = item;
 
-                this.stackItems.Children.Add(u);
+                this.stackItems.Children.Add(tvItem);
 
                 if (((App)System.Windows.Application.Current)._strLastCartoonTVName.Length <= 0)
                 {
-                    ((App)System.Windows.Application.Current)._strLastCartoonTVName = u._Item.ItemName.ToLower();
+                    ((App)System.Windows.Application.Current)._strLastCartoonTVName = tvItem._Item.ItemName.ToLower();
                 }
             }
         }
@@ -175,7 +175,7 @@ namespace OnlineVideo {
 
         System.Windows.Threading.DispatcherTimer _myTimer = new System.Windows.Threading.DispatcherTimer();
 
-        private void _Timer_Tick(object sender, System.EventArgs e)
+        private void _myTimer_Tick(object sender, System.EventArgs e)
         {
             _myTimer.Stop();
             ucTVPart ucPart;

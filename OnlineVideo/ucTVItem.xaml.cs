@@ -106,11 +106,11 @@ namespace OnlineVideo
                 // The URL's last segment must be digits plus an extension, e.g. ".../12.htm" gives
                 // 12; otherwise Substring or ToInt32 throws.
                 int offset = _Item.ItemURL.LastIndexOf('/');
-                string strG = _Item.ItemURL.Substring(offset + 1);
-                offset = strG.LastIndexOf('.');
-                string strG1 = strG.Substring(0, offset);
+                string strFileName = _Item.ItemURL.Substring(offset + 1);
+                offset = strFileName.LastIndexOf('.');
+                string strPartNumber = strFileName.Substring(0, offset);
 
-                _ItemManagerPart.LoadNoXML(System.Convert.ToInt32(strG1), nPartsAdd, _Item.ItemURL);
+                _ItemManagerPart.LoadNoXML(System.Convert.ToInt32(strPartNumber), nPartsAdd, _Item.ItemURL);
             }
 
             // Both sides are lowercase; a match restores the last-watched series and requests its

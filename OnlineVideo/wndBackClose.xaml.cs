@@ -25,8 +25,8 @@ namespace OnlineVideo
                 // Shown before its handle is taken, so the foreground call acts on a visible
                 // window.
                 Application.Current.MainWindow.Show();
-                System.Windows.Interop.WindowInteropHelper wihlp = new System.Windows.Interop.WindowInteropHelper(Application.Current.MainWindow);
-                Unmanaged.ApiSetForegroundWindow(wihlp.Handle);
+                System.Windows.Interop.WindowInteropHelper helper = new System.Windows.Interop.WindowInteropHelper(Application.Current.MainWindow);
+                Unmanaged.ApiSetForegroundWindow(helper.Handle);
                 if ((Application.Current as App)._onlineType == App.EOnlineType.Song_Free)
                 {
                     // Moves the cursor to the top centre of the primary screen, e.g. (960, 10) on

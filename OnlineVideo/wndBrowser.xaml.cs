@@ -59,9 +59,7 @@ namespace OnlineVideo
                     else
                         if (bInNumber) break;
                 }
-                int nTkPart = Convert.ToInt32(s);
-                s = nTkPart.ToString();
-                return s;
+                return Convert.ToInt32(s).ToString();
             }
             catch (Exception eNumber)
             {
@@ -143,7 +141,6 @@ namespace OnlineVideo
             // unfiltered.
             if (_bClosing) return;
             if (_bEnableWebClick) return;
-            Browser b = (Browser)sender;
             // A URL without _strURLKeys is cancelled. A key of one character or less turns the
             // filter off.
             if (_strURLKeys.Length > 1 )
@@ -194,7 +191,6 @@ namespace OnlineVideo
         {
             // Popups are always cancelled unless the login window is open.
             if (_bEnableWebClick) return;
-            Browser b = (Browser)sender;
             e.Cancel = true;
         }
         private void Browser_ProgressChanged(object sender, WebBrowserProgressChangedEventArgs e)

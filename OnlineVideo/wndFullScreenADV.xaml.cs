@@ -11,7 +11,7 @@ namespace OnlineVideo
     public partial class wndFullScreenADV : Window
     {
         string _strFullScreenAdvURL = "http://www.kidsvideo.example/free/KidsSong/fulladv.htm";
-        DispatcherTimer _Timer1 = new DispatcherTimer();
+        DispatcherTimer _TimerCountDown = new DispatcherTimer();
         int _nCountDown = 18;
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace OnlineVideo
             if (_nCountDown == 0)
             {
                 // The timer is stopped first so no further tick touches the closed window.
-                _Timer1.Stop();
+                _TimerCountDown.Stop();
                 Close();
             }
         }
@@ -53,9 +53,9 @@ namespace OnlineVideo
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             myBrowserADV.Navigate(new Uri(_strFullScreenAdvURL));
-            _Timer1.Tick += new EventHandler(_Timer1_Tick);
-            _Timer1.Interval = TimeSpan.FromSeconds(1);
-            _Timer1.Start();
+            _TimerCountDown.Tick += new EventHandler(_Timer1_Tick);
+            _TimerCountDown.Interval = TimeSpan.FromSeconds(1);
+            _TimerCountDown.Start();
             // Shows the starting value until the first tick, one second later.
             txtCountDown.Text = _nCountDown.ToString();
             WindowState = WindowState.Maximized;
