@@ -21,7 +21,7 @@ namespace KidsSong
             InitializeComponent();  
         }
 
-        private void _Timer1_Tick(object sender, EventArgs e)
+        private void _TimerCountDown_Tick(object sender, EventArgs e)
         {
             _nCountDown--;
             txtCountDown.Text = _nCountDown.ToString();
@@ -36,7 +36,7 @@ namespace KidsSong
         {
             myBrowserADV.Navigate(new Uri(_strFullScreenAdvURL));
 
-            _TimerCountDown.Tick += new EventHandler(_Timer1_Tick);
+            _TimerCountDown.Tick += new EventHandler(_TimerCountDown_Tick);
             _TimerCountDown.Interval = TimeSpan.FromSeconds(1);
             _TimerCountDown.Start();
 

@@ -29,7 +29,7 @@ namespace OnlineVideo
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void _Timer1_Tick(object sender, EventArgs e)
+        void _TimerCountDown_Tick(object sender, EventArgs e)
         {
             // Decremented before display, so a start of 18 shows 17 down to 0 and closes after 18
             // ticks, about 18 seconds.
@@ -53,7 +53,7 @@ namespace OnlineVideo
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             myBrowserADV.Navigate(new Uri(_strFullScreenAdvURL));
-            _TimerCountDown.Tick += new EventHandler(_Timer1_Tick);
+            _TimerCountDown.Tick += new EventHandler(_TimerCountDown_Tick);
             _TimerCountDown.Interval = TimeSpan.FromSeconds(1);
             _TimerCountDown.Start();
             // Shows the starting value until the first tick, one second later.
